@@ -126,7 +126,7 @@ public class AppServer : IKGnHhadaWCF
     {
         Logged();
         ErrorCount = 0;
-        var failed = new List<string>();
+        var failed = new List<object[]>();
         foreach (var line in Encoding.UTF8.GetString((byte[])Delta).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
         {
             if (MaxErrors >= 0 && ErrorCount > MaxErrors)
@@ -139,10 +139,10 @@ public class AppServer : IKGnHhadaWCF
             catch (SqliteException e)
             {
                 ErrorCount++;
-                failed.Add(line + "\t" + e.Message);
+                failed.Add(new object[] { line, e.Message });
             }
         }
-        return ErrorCount == 0 ? null : Encoding.UTF8.GetBytes(string.Join("\n", failed));
+        return ErrorCount == 0 ? null : Packet(failed);
     }
 
     public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
