@@ -318,18 +318,18 @@ namespace KGnHhadaBD
             }
             catch (CommunicationException e)
             {
-                // Network failures do not throw here; the caller gets 0 and the message in
+                // Network failures do not throw here; the caller gets 1 and the message in
                 // p_txtError. Faults and other errors still throw.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
                 
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
                 
             }
             catch (Exception e)
@@ -601,8 +601,8 @@ namespace KGnHhadaBD
 
             Set_Appserver(g_valueA, g_valueB);
 
-            // Calls the public ProgramLogin, so a network failure during this re-login returns 0
-            // rather than 1 and is not raised here.
+            // Calls the public ProgramLogin, so a network failure during this re-login also returns 1
+            // and its text is thrown.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 
@@ -612,12 +612,13 @@ namespace KGnHhadaBD
 
         /// <summary>
         /// Keeps both values so a reconnect can rebuild the same channel. A new wrapper and channel
-        /// are made on every call, and the old channel is not closed.
+        /// are made on every call, and the old channel is aborted.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((ICommunicationObject)com).Abort();
             var discoveryClient = new ServiceWrapper<ServiceReference.IKGnHhadaWCF>(valueA,valueB);
             com = discoveryClient.Channel;
         }

@@ -217,7 +217,7 @@ public class KGnHhadaTests
 
         object dataOut;
         string error;
-        Assert.Equal(0, relogin.ProgramLogin(new object[] { "ADMIN", "secret" }, out dataOut, out error));
+        Assert.Equal(1, relogin.ProgramLogin(new object[] { "ADMIN", "secret" }, out dataOut, out error));
         Assert.NotEmpty(error);
     }
 }
