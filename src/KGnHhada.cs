@@ -479,8 +479,7 @@ namespace KGnHhadaBD
             try
             {
                 object[] param = (object[])pDataIN;
-                var lintReturn = com.GenerarRMT(param);
-                return lintReturn;
+                return com.GenerarRMT(param);
             }
             catch (FaultException e)
             {
