@@ -89,7 +89,7 @@ namespace KGnHhadaBD
             object[] param;
             // A scalar or string is wrapped in a one-element array, so "abc" becomes new object[]
             // { "abc" }.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 param = (object[])Params;
             }
